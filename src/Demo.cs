@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class Demo: MonoBehaviour
+{
+    public ProgressBar Pb;
+
+    public ProgressBarCircle PbC;
+
+    // Use this for initialization
+    void Start()
+    {
+        // Both bars start at 50.
+        Pb.BarValue = 50;
+        PbC.BarValue = 50;
+    }
+
+    void FixedUpdate()
+    {
+        // This runs once per physics step, so a held key moves both bars one unit each step.
+        if (Input.GetKey(KeyCode.KeypadPlus))
+        {
+            Pb.BarValue += 1;
+            PbC.BarValue += 1;
+        }
+        if (Input.GetKey(KeyCode.KeypadMinus))
+        {
+            Pb.BarValue -= 1;
+            PbC.BarValue -= 1;
+        }
+    }
+}
