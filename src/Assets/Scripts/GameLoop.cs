@@ -194,8 +194,8 @@ namespace Assets.Scripts
 		private void StartNextLevel()
 		{
 			// Banks the finished level's score and bonus before SetupNewLevel runs. At game start
-			// both are expected to be zero, since StartNewGame cleared the score first.
-			pastLevelScore += LevelManager.Score + LevelManager.BonusPoints;
+			// the level number is 0 and the score cleared, so nothing is banked.
+			pastLevelScore += LevelManager.Score + (LevelNumber > 0 ? LevelManager.BonusPoints : 0);
 			levelEnded = false;
 			LevelFinishedScreen.SetActive(false);
 			InGameUI.SetActive(true);
