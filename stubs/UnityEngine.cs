@@ -95,6 +95,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public new string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -323,7 +324,7 @@ namespace UnityEngine
     /// <summary>Set by the host: held keys (KeyCode names), buttons ("Up", "Down", "Left", "Right") and "Mouse0".</summary>
     public static class Input
     {
-        static HashSet<string> held = new HashSet<string>(), lastHeld = new HashSet<string>(), down = new HashSet<string>();
+        static HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>(), down = new HashSet<string>();
         public static Vector3 mousePosition;
         public static Touch[] touches = new Touch[0];
 
@@ -331,13 +332,19 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
         public static bool GetMouseButton(int button) => held.Contains("Mouse" + button);
-        public static void Hold(string name) => held.Add(name);
         public static void Release(string name) => held.Remove(name);
 
+        public static void Hold(string name)
+        {
+            if (held.Add(name))
+                pressed.Add(name);
+        }
+
+        /// <summary>What went down since the last frame reads as down in this one.</summary>
         internal static void NextFrame()
         {
-            down = held.Except(lastHeld).ToHashSet();
-            lastHeld = new HashSet<string>(held);
+            down = pressed;
+            pressed = new HashSet<string>();
         }
     }
 
