@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeInOutBack }
+    public enum EaseType { easeInQuad, easeInOutBack }
 
     static readonly System.Random random = new System.Random();
     Hashtable args;

@@ -158,14 +158,14 @@ public class JobTests
         for (int i = 0; i < 300 && fire.Life > 10; i++)
             Frames(1);
         Assert.Equal("fire_small", fire.GetComponent<Animator>().state);
-        Assert.NotEmpty(All<Animator>().Where(a => a.state == "SmokeRound"));
+        Assert.Contains(All<Animator>(), a => a.state == "SmokeRound");
         for (int i = 0; i < 300 && Alive(fire); i++)
             Frames(1);
         Assert.False(Alive(fire));
         Assert.Equal(5, Level.Score);
         Assert.Contains(All<Text>(), t => t.text == "5" && t.transform.parent.name == "Rise");
         Play("release Mouse0", "frames 70");
-        Assert.Empty(All<Animator>().Where(a => a.state == "SmokeRound"));
+        Assert.DoesNotContain(All<Animator>(), a => a.state == "SmokeRound");
 
         for (int i = 0; i < 600 && All<Fire>().Length == 0; i++)
             Frames(1);
