@@ -356,9 +356,10 @@ public class JobTests
 
         Play("click btnResume");
         Rescue(WaitForPerson());
-        Play("press Escape", "click btnYes", "frames 1");
+        Play("click btnPause", "click btnQuit", "click btnYes", "frames 1");
         Assert.Equal(10, SaveLoad.LoadHighScore());
         Assert.NotNull(Get<TitleScreen>());
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]

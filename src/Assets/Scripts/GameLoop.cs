@@ -498,6 +498,9 @@ namespace Assets.Scripts
 		{
 			SaveLoad.SaveHighScore (Score);
 			HideQuitScreen ();
+			// The title screen always starts with time running, even when leaving from under the
+			// pause or game-over menu, which HideQuitScreen leaves paused.
+			Time.timeScale = 1F;
 			// Saves first, because loading the scene discards this object and its score.
 			SceneManager.LoadScene("TitleScreen");
 		}
