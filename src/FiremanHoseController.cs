@@ -63,6 +63,7 @@ public class FiremanHoseController : MonoBehaviour
             if (WatterSupply <= 0f)
             {
                 waterParticles.Stop();
+                waterLoops[0].Stop(); waterLoops[1].Stop();
                 // Flow restarts only on a fresh press, because GameInput raises OnPress once per
                 // hold.
                 waterFlowing = false;

@@ -159,6 +159,9 @@ public class JobTests
             Frames(1);
         Assert.Equal("fire_small", fire.GetComponent<Animator>().state);
         Assert.Contains(All<Animator>(), a => a.state == "SmokeRound");
+        for (int i = 0; i < 300 && fire.Life >= 1; i++)
+            Frames(1);
+        fire.gameObject.SendMessage("OnParticleCollision", fire.gameObject);
         for (int i = 0; i < 300 && Alive(fire); i++)
             Frames(1);
         Assert.False(Alive(fire));

@@ -63,13 +63,14 @@ namespace Assets.Scripts
 
         private void OnParticleCollision(GameObject other)
         {
+            var wasBurning = Life >= 0f;
             Life -= WATER_STRENGHT;
 
-            // Raised on every hit while Life stays below zero, not only the first.
+            // Raised once, on the hit that takes Life below zero.
             if (Life < 0f)
             {
                 //FireExtinguished: EVENT!
-                if (FireExtinguished != null)
+                if (wasBurning && FireExtinguished != null)
                     OnThresholdReached(new EventArgs());
             }
             else

@@ -416,6 +416,7 @@ namespace Assets.Scripts
 
 	    private void HandlePlayAdBeforeLevelStart(ShowResult result)
 	    {
+            HoseFireman.StopAndClearWaterFlow();
             inputController.enabled = true;
             StartLevelScreen.SetActive(false);
             StartNextLevel();

@@ -560,9 +560,8 @@ namespace Assets.Scripts.Level
                 return null;
             } 
 
-            // A new generator seeded from the current second; calls within the same second give
-            // the same index for the same candidate count.
-            var rand = new System.Random(DateTime.Now.Second);
+            // The level's one generator, so picks within the same second still differ.
+            var rand = randomNumberGenerator;
 
             var randomIndex = rand.Next(0, windows.Length);
 
