@@ -10,7 +10,7 @@ namespace Assets.Scripts
         public event EventHandler FireExtinguished;
         public event EventHandler FireAutoExtinguished;
 
-        protected virtual void OnThresholdReached(EventArgs e)
+        protected virtual void OnFireExtinguished(EventArgs e)
         {
             EventHandler handler = FireExtinguished;
             if (handler != null)
@@ -35,7 +35,7 @@ namespace Assets.Scripts
 
         public float Life = STARTING_LIFE;
 
-        private float WATER_STRENGHT = 1f;
+        private float waterStrength = 1f;
 
         private float autoExtinguishFireTimer = AUTO_EXTINGUISH_TIMER;
 
@@ -49,7 +49,7 @@ namespace Assets.Scripts
         {
             // From 25 and ignoring regrowth, a fire goes out after 26 hits at strength 1, or 17
             // hits at 1.5.
-            WATER_STRENGHT = StaticData.HardMode ? 1.5f : 1f;
+            waterStrength = StaticData.HardMode ? 1.5f : 1f;
 
             Life = STARTING_LIFE;
 
@@ -64,14 +64,14 @@ namespace Assets.Scripts
         private void OnParticleCollision(GameObject other)
         {
             var wasBurning = Life >= 0f;
-            Life -= WATER_STRENGHT;
+            Life -= waterStrength;
 
             // Raised once, on the hit that takes Life below zero.
             if (Life < 0f)
             {
                 //FireExtinguished: EVENT!
                 if (wasBurning && FireExtinguished != null)
-                    OnThresholdReached(new EventArgs());
+                    OnFireExtinguished(new EventArgs());
             }
             else
             {
