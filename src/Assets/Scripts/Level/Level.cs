@@ -11,7 +11,7 @@ namespace Assets.Scripts.Level
     /// <summary>
     /// Drives one level: spawns fires and people into CurrentData.Windows, keeps the score, and
     /// raises the level and person events. All timing runs through UpdateLevel, which the
-    /// GameManager calls instead of Unity's Update.
+    /// GameLoop calls instead of Unity's Update.
     /// </summary>
     public class Level : MonoBehaviour
     {
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Level
         /// Refreshed on cycle 0. In hard mode it shortens the fire spawn time and makes a
         /// self-extinguished fire start a new one.
         /// </summary>
-        bool halfBurning = false;
+        bool moreThanHalfFree = false;
 
         public event EventHandler LevelFailed;
         public event EventHandler LevelEnded;
@@ -120,7 +120,7 @@ namespace Assets.Scripts.Level
             SetupScene();
         }
 
-        //Executed by the GameManager way more often then the standard unity "Update" method.
+        //Executed by the GameLoop on every other frame instead of the standard unity "Update" method.
         public void UpdateLevel()
         {
             proccess_cycle++;
@@ -139,14 +139,13 @@ namespace Assets.Scripts.Level
             switch (proccess_cycle)
             {
                 case 0:
-                    // True when more than half of the windows are free, whatever the name
-                    // suggests. Example: 8 windows, 5 free, 5 > 4 gives true.
-                    halfBurning = Window.GetFreeWindowCount(CurrentData.Windows) > (CurrentData.Windows.Count() / 2);
+                    // Example: 8 windows, 5 free, 5 > 4 gives true.
+                    moreThanHalfFree = Window.GetFreeWindowCount(CurrentData.Windows) > (CurrentData.Windows.Count() / 2);
 
                     // Hard mode spawns fires four times as fast while more than half of the
                     // windows are free.
                     if (StaticData.HardMode) {
-                        if (!halfBurning)
+                        if (!moreThanHalfFree)
                             CurrentData.FireSpwanTime = CurrentData.FireSpwanTimeUnaltered;
                         else
                             CurrentData.FireSpwanTime = CurrentData.FireSpwanTimeUnaltered / 4;
@@ -523,7 +522,7 @@ namespace Assets.Scripts.Level
 
             // when self extinguishing we simply start a new fire to play doge.
             // thats hell cynical!
-            if (StaticData.HardMode && halfBurning)
+            if (StaticData.HardMode && moreThanHalfFree)
                 StartNewFire();
         }
 
@@ -561,9 +560,7 @@ namespace Assets.Scripts.Level
             } 
 
             // The level's one generator, so picks within the same second still differ.
-            var rand = randomNumberGenerator;
-
-            var randomIndex = rand.Next(0, windows.Length);
+            var randomIndex = randomNumberGenerator.Next(0, windows.Length);
 
             return windows[randomIndex];
         }
