@@ -53,7 +53,7 @@ namespace Assets.Scripts.Level
 
             // Index 0, 5, 10 and so on each start a new loop, so loop n covers indexes 5(n-1) to
             // 5n-1.
-            if ((levelNumber % 5) == 0)
+            if ((levelNumber % SCENERY_COUNT) == 0)
             {
                 currentLoop++;
             }
