@@ -210,7 +210,7 @@ namespace Assets.Scripts
 				canContinueAfterGameover = true;
 			}
 			LadderFireman.setBorders (LevelManager.CurrentData.LadderMarginLeft, LevelManager.CurrentData.LadderMarginRight);
-			LadderFireman.transform.position =(Vector3) LevelManager.CurrentData.LadderStartPosition;
+			LadderFireman.transform.position = LevelManager.CurrentData.LadderStartPosition;
 			LadderFireman.gameInput.RightPointPosition = LadderFireman.transform.position;
 	        // Each new level restores 10 life, capped at 100.
 	        LadderFireman.Life += 10;
@@ -449,7 +449,7 @@ namespace Assets.Scripts
 			HoseFireman.WatterSupply = 100;
 			LevelManager.ResetLevel();
 			LadderFireman.ResetStatus();
-			LadderFireman.transform.position = (Vector3)LevelManager.CurrentData.LadderStartPosition;
+			LadderFireman.transform.position = LevelManager.CurrentData.LadderStartPosition;
 			HideGameOverScreens();
 			SetResumeTimer();
 		}

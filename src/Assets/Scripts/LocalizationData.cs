@@ -32,8 +32,7 @@ namespace Assets.Scripts
             // A key that is not loaded yields null rather than throwing, since FirstOrDefault
             // returns a default pair whose Value is null. The lookup is a linear scan, not a
             // hashed lookup.
-            string requestedText = this.dictionary.FirstOrDefault(t => t.Key.Equals(key)).Value;
-            return requestedText;
+            return this.dictionary.FirstOrDefault(t => t.Key.Equals(key)).Value;
         }
 
         /// <summary> 

@@ -43,9 +43,8 @@ namespace Assets.Scripts
         public static Window[] GetWindowsToSpawnFire(Window[] windows)
         {
             // Only empty windows that allow fire qualify; an empty array means nowhere to spawn.
-            Window[] windowsReturn = windows.Where(w => w.Content == WindowContentType.None && 
-                                                        w.AllowFire).ToArray();
-            return windowsReturn;
+            return windows.Where(w => w.Content == WindowContentType.None && 
+                                      w.AllowFire).ToArray();
         }
 
         public static int GetFreeWindowCount(Window[] windows)

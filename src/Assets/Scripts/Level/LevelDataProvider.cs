@@ -19,13 +19,12 @@ namespace Assets.Scripts.Level
             // = 11.
             data.PeopleToSave = Convert.ToInt32(Math.Ceiling(((data.LevelNumber * data.currentLoop) / 2f) + 4));
 
-            // PeopleToSave / LevelNumber is an integer division done before the cast, so sum -
-            // PeopleToSave is always a whole number. Example: 6 to save on level 3 gives 6 + 2 =
-            // 8.
-            var sum = Convert.ToSingle(Convert.ToInt32(Math.Floor((data.PeopleToSave + (decimal)(data.PeopleToSave / data.LevelNumber)))));
-            float _level = Convert.ToSingle(data.LevelNumber);
-            float _toSave = Convert.ToSingle(data.PeopleToSave);
-            float _loop = Convert.ToSingle(data.currentLoop);
+            // PeopleToSave / LevelNumber is an integer division, so sum - PeopleToSave is always a
+            // whole number. Example: 6 to save on level 3 gives 6 + 2 = 8.
+            float sum = data.PeopleToSave + data.PeopleToSave / data.LevelNumber;
+            float _level = data.LevelNumber;
+            float _toSave = data.PeopleToSave;
+            float _loop = data.currentLoop;
 
             // Float division, rounded up. Example: 6 / 3 gives 2; 5 / 1 gives 5.
             data.ExpendablePeople = Convert.ToInt32(Math.Ceiling(_toSave / _level));
