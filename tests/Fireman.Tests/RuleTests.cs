@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that play rests on.</summary>
 public class RuleTests
 {
     static LevelData Data(int levelNumber, int loop)

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Game;
 
-/// <summary>One test a job of shared/JOBS.md, played through examples/Play's scenes and commands.</summary>
-public class JobTests
+/// <summary>What the game does, played through examples/Play's scenes and commands.</summary>
+public class PlayTests
 {
     static GameLoop Loop => Get<GameLoop>();
     static Level Level => Get<Level>();
@@ -43,7 +43,7 @@ public class JobTests
     [Theory]
     [InlineData(4999, false)]
     [InlineData(5000, true)]
-    public void J1_TitleTextsHardModeLockAndQuitMenu(int highScore, bool unlocked)
+    public void TitleTextsHardModeLockAndQuitMenu(int highScore, bool unlocked)
     {
         Load("TitleScreen", highScore);
         Frames(1);
@@ -65,7 +65,7 @@ public class JobTests
     [Theory]
     [InlineData("btnStart", false)]
     [InlineData("btnStartHard", true)]
-    public void J2_StartingAGameBuildsLevelOneAndItsHud(string button, bool hard)
+    public void StartingAGameBuildsLevelOneAndItsHud(string button, bool hard)
     {
         Load("TitleScreen", 5000);
         Play("frames 1", "click " + button, "frames 60");
@@ -89,7 +89,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_LadderFiremanMovesWithinBordersAndHeightsWithLadderAndCamera()
+    public void LadderFiremanMovesWithinBordersAndHeightsWithLadderAndCamera()
     {
         Load("GameScene");
         Play("frames 40", "hold Left", "frames 60");
@@ -108,7 +108,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_J4_OnAndroidRightTouchMovesTheLadderAndLeftTouchAimsTheHose()
+    public void OnAndroidRightTouchMovesTheLadderAndLeftTouchAimsTheHose()
     {
         Load("GameScene", platform: RuntimePlatform.Android);
         Play("frames 40", "touch 1040 400 300 500", "frames 120");
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_HoseAimsWithinClampsAndSpraysWhileTheSupplyLasts()
+    public void HoseAimsWithinClampsAndSpraysWhileTheSupplyLasts()
     {
         Load("GameScene");
         var hose = Get<FiremanHoseController>();
@@ -147,7 +147,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_WaterPutsFiresOutForPointsAndUnattendedFiresGoOutForAPenalty()
+    public void WaterPutsFiresOutForPointsAndUnattendedFiresGoOutForAPenalty()
     {
         Load("GameScene");
         Frames(40);
@@ -182,7 +182,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_RescuesScoreAndDeathsLoseIconsUntilTheLevelFails()
+    public void RescuesScoreAndDeathsLoseIconsUntilTheLevelFails()
     {
         Load("GameScene");
         var person = WaitForPerson();
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_FireBurnsTheFiremanWaterHealsHimAndNoLifeEndsTheGame()
+    public void FireBurnsTheFiremanWaterHealsHimAndNoLifeEndsTheGame()
     {
         Load("GameScene");
         Frames(40);
@@ -245,7 +245,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_EnoughRescuesEndTheLevelAndNextLevelBuildsTheNextOne()
+    public void EnoughRescuesEndTheLevelAndNextLevelBuildsTheNextOne()
     {
         Load("GameScene");
         Frames(40);
@@ -276,7 +276,7 @@ public class JobTests
     [InlineData(ShowResult.Finished, false)]
     [InlineData(ShowResult.Skipped, true)]
     [InlineData(ShowResult.Failed, true)]
-    public void J9_GameOverSavesTheScoreAndContinueFollowsTheAd(ShowResult result, bool ready)
+    public void GameOverSavesTheScoreAndContinueFollowsTheAd(ShowResult result, bool ready)
     {
         Load("GameScene");
         Rescue(WaitForPerson());
@@ -307,7 +307,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_ScoreThresholdsEnableRestoresThatRefillAndAnAdPlaysBeforeTheNextLevel()
+    public void ScoreThresholdsEnableRestoresThatRefillAndAnAdPlaysBeforeTheNextLevel()
     {
         Load("GameScene");
         var hose = Get<FiremanHoseController>();
@@ -340,7 +340,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_PauseResumesAndTheQuitMenuGoesBackOrToTheTitle()
+    public void PauseResumesAndTheQuitMenuGoesBackOrToTheTitle()
     {
         Load("GameScene");
         Play("frames 40", "click btnPause");
@@ -366,7 +366,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_ChoosingAQualityOptionSetsThatLevel()
+    public void ChoosingAQualityOptionSetsThatLevel()
     {
         Load("GameScene");
         Play("frames 2", "click btnPause", "select dropDownQuality 2");
@@ -374,7 +374,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_HighScoreFileIsWrittenOnlyWhenHigherAndReadsDamageAsZero()
+    public void HighScoreFileIsWrittenOnlyWhenHigherAndReadsDamageAsZero()
     {
         Load("TitleScreen");
         Assert.Equal(0, SaveLoad.LoadHighScore());
@@ -386,7 +386,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_TutorialStepsThroughPracticeAndReturnsToTheTitle()
+    public void TutorialStepsThroughPracticeAndReturnsToTheTitle()
     {
         Load("Tutorial");
         Frames(40);
@@ -428,7 +428,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_KeypadMovesBothDemoBarsOnePerFixedStepWithinRange()
+    public void KeypadMovesBothDemoBarsOnePerFixedStepWithinRange()
     {
         Load("Demo");
         Play("frames 1", "hold KeypadPlus", "frames 30");
